@@ -24,6 +24,11 @@ namespace TimePilot
         /// Not translated; the name is the same in both languages.
         /// </summary>
         public static string AppTitle => "TimePilot";
+        /// <summary>
+        /// Each language is named in its own words in the language menu.
+        /// </summary>
+        public static string German => "Deutsch";
+        public static string English => "English";
         public static string Overview => T("Übersicht öffnen", "Open overview");
         public static string Language => T("Sprache", "Language");
         public static string Help => T("Hilfe", "Help");
