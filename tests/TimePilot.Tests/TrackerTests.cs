@@ -8,13 +8,10 @@ namespace TimePilot.Tests
 {
     public class TrackerTests
     {
-        /// <summary>
-        /// Moves the pointer with xdotool and, when keys are given, types them.
-        /// </summary>
-        private static void Pointer(int x, int y, string keys = null)
+        private static void Xdotool(string args)
         {
-            using (Process p = Process.Start(new ProcessStartInfo("xdotool", $"mousemove {x} {y}" + (keys == null ? "" : " type " + keys)) { UseShellExecute = false }))
-                p.WaitForExit();
+            using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+                p.WaitForExit(10000);
         }
 
         private static TimeSpan[] Today(Store store)
@@ -43,14 +40,14 @@ namespace TimePilot.Tests
             {
                 try
                 {
-                    Thread.Sleep(500);
-                    Pointer(300, 250, "abc");
+                    Xdotool("search --sync --onlyvisible --name stand-in");
+                    Xdotool("mousemove 300 250 type abc");
                     CheckAfterAWhile(tracker);
                     Assert.Equal(AlibreState.Active, tracker.State);
                     TimeSpan[] inUse = Today(store);
                     Assert.True(inUse[0] > TimeSpan.Zero);
 
-                    Pointer(10, 10);
+                    Xdotool("mousemove 10 10");
                     CheckAfterAWhile(tracker);
                     Assert.Equal(AlibreState.Running, tracker.State);
                     TimeSpan[] running = Today(store);
