@@ -51,10 +51,10 @@ namespace TimePilot
             if (State != AlibreState.NotRunning)
             {
                 // Über Mitternacht wird die Zeit auf beide Tage verteilt.
-                for (DateTime from = last; from < now; from = from.Date.AddDays(1))
+                for (DateTime from = last, end; from < now; from = end)
                 {
-                    TimeSpan part = (now < from.Date.AddDays(1) ? now : from.Date.AddDays(1)) - from;
-                    store.Add(from, State == AlibreState.Active ? part : TimeSpan.Zero, part);
+                    end = now < from.Date.AddDays(1) ? now : from.Date.AddDays(1);
+                    store.Add(from, State == AlibreState.Active ? end - from : TimeSpan.Zero, end - from);
                 }
             }
             last = now;
