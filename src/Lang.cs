@@ -72,7 +72,7 @@ namespace TimePilot
             "TimePilot is already running. You will find its icon in the notification area next to the clock.");
 
         /// <summary>
-        /// The German text holds the placeholders {0} and {1}, one in the sentence about minutes
+        /// Both texts hold the placeholders {0} and {1}, one in the sentence about minutes
         /// without input and one after the line about the data file.
         /// </summary>
         public static string HelpText => T(
@@ -88,7 +88,7 @@ namespace TimePilot
             "TimePilot startet automatisch mit Windows und arbeitet unsichtbar im Hintergrund. Gezählt wird ab der Installation. Zeiten aus der Zeit davor kann TimePilot nicht ermitteln.\n\n" +
             "Wo liegen die Daten?\nIn der Datei:\n{1}\nJeder Windows-Benutzer hat seine eigenen Daten. Die Datei kann mit Excel geöffnet werden.\n\n" +
             "TimePilot verbindet sich nicht mit dem Internet und sendet keine Daten.",
-            $"TimePilot records how long Alibre Design is used on this computer.\n\n" +
+            "TimePilot records how long Alibre Design is used on this computer.\n\n" +
             "What is measured?\n" +
             "• Running time: the entire time Alibre Design is open.\n" +
             "• Active time: the time Alibre Design is in the foreground and you are working with mouse or keyboard. After {0} minutes without input, active time stops counting until you continue working.\n\n" +
