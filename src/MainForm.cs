@@ -205,7 +205,7 @@ namespace TimePilot
 
         private Control MakeCardFor(string key)
         {
-            var card = MakeCard(out Label t, out Label c, out Label a, out Label r);
+            var card = MakeCard(out Label t, out _, out Label a, out Label r);
             // The caption is not stored for these cards; it stays the fixed active-time text.
             cards[key] = (t, a, r);
             return card;
@@ -271,7 +271,7 @@ namespace TimePilot
 
             lblStatus.Text = tracker.State == AlibreState.Active ? "● " + Lang.StatusActive
                 : tracker.State == AlibreState.Running ? "● " + Lang.StatusRunning : "○ " + Lang.StatusNotRunning;
-            lblStatus.ForeColor = tracker.State == AlibreState.Active ? Green : tracker.State == AlibreState.Running ? MainForm.Green : Color.DimGray;
+            lblStatus.ForeColor = tracker.State != AlibreState.NotRunning ? Green : Color.DimGray;
 
             Row total = Stats.Sum(all, "");
             lblTotalTitle.Text = Lang.Total;
