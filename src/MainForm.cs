@@ -52,7 +52,7 @@ namespace TimePilot
 
             SuspendLayout();
             Font = new Font("Segoe UI", 9.5f);
-            Text = "TimePilot";
+            Text = Lang.AppTitle;
             Icon = Program.AppIcon;
             StartPosition = FormStartPosition.CenterScreen;
             BackColor = Color.White;
@@ -130,7 +130,7 @@ namespace TimePilot
             header.Controls.Add(pic, 0, 0);
             // The icon spans both text rows of the header.
             header.SetRowSpan(pic, 2);
-            header.Controls.Add(L("TimePilot", new Font("Segoe UI Semibold", 16f), Color.White, Padding.Empty), 1, 0);
+            header.Controls.Add(L(Lang.AppTitle, new Font("Segoe UI Semibold", 16f), Color.White, Padding.Empty), 1, 0);
             header.Controls.Add(L(Lang.De ? "Nutzungszeit von Alibre Design" : "Alibre Design usage time", Font, Color.FromArgb(200, 210, 200), P(2, 0, 0, 0)), 1, 1);
             main.Controls.Add(header, 0, 0);
 
