@@ -6,12 +6,10 @@ namespace TimePilot.Tests
 {
     public class StoreTests
     {
-        private static string NewPath() => Path.Combine(Path.GetTempPath(), "TimePilot.Tests", Guid.NewGuid().ToString("N"), "TimePilot.csv");
-
         [Fact]
         public void RecordedTimeIsInTheFileAndBackAfterARestart()
         {
-            string path = NewPath();
+            string path = Ui.NewUser();
             var store = new Store(path);
             Assert.Empty(store.Snapshot());
             store.Add(new DateTime(2026, 12, 16, 23, 59, 0), TimeSpan.FromSeconds(60), TimeSpan.FromSeconds(120));
@@ -31,7 +29,7 @@ namespace TimePilot.Tests
         [Fact]
         public void SnapshotDoesNotSeeLaterChanges()
         {
-            var store = new Store(NewPath());
+            var store = new Store(Ui.NewUser());
             store.Add(DateTime.Today, TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
             var before = store.Snapshot();
             store.Add(DateTime.Today, TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));

@@ -29,7 +29,7 @@ namespace TimePilot.Tests
         [Fact]
         public void CountsRunningTimeAndActiveTimeOnlyWhileInUse()
         {
-            var store = new Store(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv"));
+            var store = new Store(Ui.NewUser());
             var tracker = new Tracker(store);
             CheckAfterAWhile(tracker);
             Assert.Equal(AlibreState.NotRunning, tracker.State);
